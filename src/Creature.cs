@@ -3,8 +3,6 @@ using System.Collections;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using NWN2Toolset.NWN2.Data.Blueprints;
-using NWN2Toolset.NWN2.Data.Instances;
-using NWN2Toolset.NWN2.Data.Templates;
 using NWN2Toolset;
 using NWN2Toolset.NWN2.Data;
 using NWN2Toolset.NWN2.Data.Campaign;
@@ -25,6 +23,7 @@ namespace Legends_Info_Plugin
         private System.ComponentModel.IContainer components;
         private System.Windows.Forms.Button buttonCreatureFinish;
         private System.Windows.Forms.Button buttonCreatureCancel;
+        private System.Windows.Forms.Button buttonUpdateScripts;
         private System.Windows.Forms.GroupBox groupBox1;
         private System.Windows.Forms.CheckBox checkBoxPartyInfo;
         private System.Windows.Forms.CheckBox checkBoxNoChatChannel;
@@ -232,6 +231,7 @@ namespace Legends_Info_Plugin
         {
             this.buttonCreatureFinish = new System.Windows.Forms.Button();
             this.buttonCreatureCancel = new System.Windows.Forms.Button();
+            this.buttonUpdateScripts = new System.Windows.Forms.Button();
             this.groupBox1 = new System.Windows.Forms.GroupBox();
             this.checkBoxPartyInfo = new System.Windows.Forms.CheckBox();
             this.checkBoxNoChatChannel = new System.Windows.Forms.CheckBox();
@@ -262,6 +262,16 @@ namespace Legends_Info_Plugin
             this.buttonCreatureCancel.Text = "&Cancel";
             this.buttonCreatureCancel.UseVisualStyleBackColor = true;
             this.buttonCreatureCancel.Click += new System.EventHandler(this.buttonCreatureCancel_Click);
+            // 
+            // buttonUpdateScripts
+            // 
+            this.buttonUpdateScripts.Location = new System.Drawing.Point(391, 192);
+            this.buttonUpdateScripts.Name = "buttonUpdateScripts";
+            this.buttonUpdateScripts.Size = new System.Drawing.Size(106, 33);
+            this.buttonUpdateScripts.TabIndex = 8;
+            this.buttonUpdateScripts.Text = "&Update Scripts";
+            this.buttonUpdateScripts.UseVisualStyleBackColor = true;
+            this.buttonUpdateScripts.Click += new System.EventHandler(this.buttonUpdateScripts_Click);
             // 
             // groupBox1
             // 
@@ -348,6 +358,7 @@ namespace Legends_Info_Plugin
             this.ClientSize = new System.Drawing.Size(889, 237);
             this.Controls.Add(this.buttonCreatureFinish);
             this.Controls.Add(this.buttonCreatureCancel);
+            this.Controls.Add(this.buttonUpdateScripts);
             this.Controls.Add(this.groupBox1);
             this.Name = "Creature";
             this.StartPosition = System.Windows.Forms.FormStartPosition.CenterScreen;

@@ -44,8 +44,8 @@ namespace leg_common
         public static bool ScriptExistsInPallete(string sName)
         {
             NWN2Campaign myCampaign = NWN2CampaignManager.Instance.ActiveCampaign;
-            System.Predicate<NWN2GameScript> bNamed = delegate(NWN2GameScript oScript) { return oScript.Name == sName; };
-            return NWN2ToolsetMainForm.App.Module.Scripts.Exists(bNamed) || (myCampaign != null && myCampaign.Scripts.Exists(bNamed));
+            System.Predicate<NWN2GameScript> oNamed = delegate(NWN2GameScript oScript) { return oScript.Name == sName; };
+            return NWN2ToolsetMainForm.App.Module.Scripts.Exists(oNamed) || (myCampaign != null && myCampaign.Scripts.Exists(oNamed));
         }
 
         /// <summary>

@@ -33,10 +33,11 @@ namespace OEIShared.Utils
 
         public static ushort GetResourceType(string sExtension)
         {
-            int iType = lExtensions.IndexOf(sExtension.ToLowerInvariant());
+            string sLower = sExtension.ToLowerInvariant();
+            int iType = lExtensions.IndexOf(sLower);
             if (iType < 0)
             {
-                lExtensions.Add(sExtension.ToLowerInvariant());
+                lExtensions.Add(sLower);
                 iType = lExtensions.Count - 1;
             }
             return (ushort)iType;

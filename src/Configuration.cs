@@ -108,8 +108,14 @@ namespace Legends_Info_Plugin
             OEIResRef OEIScripName = new OEIShared.Utils.OEIResRef(sScriptNameInfo);
             ushort OEIScriptType = OEIShared.Utils.BWResourceTypes.GetResourceType("nss");
 
-            // Opening the writer truncates any existing leg_info.ini.
-            System.IO.TextWriter tw = new System.IO.StreamWriter(this.sWriteConfigFile);
+            // The count goes into an integer constant, so nothing is written until the box holds a number.
+            int iCrierCount;
+            if (!int.TryParse(this.textboxCrierCount.Text, out iCrierCount))
+            {
+                MessageBox.Show("You must enter a Crier Count first.", "No Crier Count", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+                return;
+            }
+
             NWN2GameScript myScript;
 
             NWN2GameModule mod = NWN2ToolsetMainForm.App.Module;
@@ -130,6 +136,9 @@ namespace Legends_Info_Plugin
                 mod.Repository.CreateResource(OEIScripName, OEIScriptType);
             }
 
+            // Opening the writer truncates any existing leg_info.ini, so it opens only once the
+            // script resource is made.
+            System.IO.TextWriter tw = new System.IO.StreamWriter(this.sWriteConfigFile);
             System.IO.StreamWriter outs = new System.IO.StreamWriter(sFile);
 
             string sUseVersion = "";

@@ -79,6 +79,12 @@ namespace Legends_Info_Plugin.Tests
             Assert.Contains("const int CRIERCOUNT = 5;", sConstants);
             Assert.Equal(2L, Tables(this.sPrefix));
 
+            Configuration myDialog = OpenWith("", this.sPrefix);
+            Assert.Equal("You must enter a Crier Count first.", Toolset.Press(myDialog, "buttonConfigurationFinish"));
+            myDialog.Close();
+            Assert.Contains("CRIERCOUNT=5", File.ReadAllLines(Path.Combine(sModule, "leg_info.ini")));
+            Assert.Contains("const int CRIERCOUNT = 5;", File.ReadAllText(Path.Combine(sModule, "leg_info_constants.nss")));
+
             Assert.Null(Toolset.Press(OpenWith("5", this.sPrefix), "buttonConfigurationFinish"));
             Assert.Single(NWN2ToolsetMainForm.App.Module.Scripts, oScript => oScript.Name == "leg_info_constants");
         }

@@ -55,34 +55,31 @@ namespace Legends_Info_Plugin
             for (; MultiSelect.MoveNext(); )
             {
                 // Tests against a NWN2Toolset.NWN2.Data.Blueprints.NWN2CreatureBlueprint
-                NWN2CreatureBlueprint myCreatureSelected = new NWN2CreatureBlueprint();
-
-                if (MultiSelect.Current.GetType() == myCreatureSelected.GetType())
+                if (MultiSelect.Current.GetType() == typeof(NWN2CreatureBlueprint))
                 {
-                    myCreatureSelected = MultiSelect.Current as NWN2CreatureBlueprint;
+                    NWN2CreatureBlueprint myCreatureSelected = MultiSelect.Current as NWN2CreatureBlueprint;
                     if (myCreatureSelected != null)
                     {
-                        this.sUniqueID = (string)BlueprintVars.GetBluePrintVariable(myCreatureSelected, "LEG_INFO_ID", "String", "NPC");
+                        this.sUniqueID = BlueprintVars.GetBluePrintVariable(myCreatureSelected, "LEG_INFO_ID", "String", "NPC");
 
-                        OEIExoLocString locString = new OEIShared.Utils.OEIExoLocString();
-                        locString = myCreatureSelected.LocalizedName;
+                        OEIExoLocString locString = myCreatureSelected.LocalizedName;
                         this.textBoxName.Text = Utility.StripQuotes(locString.ToString());
 
-                        this.textBoxText.Text = (string)BlueprintVars.GetBluePrintVariable(myCreatureSelected, "LEG_INFO_Text", "String", "NPC");
+                        this.textBoxText.Text = BlueprintVars.GetBluePrintVariable(myCreatureSelected, "LEG_INFO_Text", "String", "NPC");
 
                         // Load only ever checks these boxes. A stored value other than "1" leaves
                         // a box in its designer state.
-                        if ((string)BlueprintVars.GetBluePrintVariable(myCreatureSelected, "LEG_INFO_ShoutChat", "Integer", "NPC") == "1")
+                        if (BlueprintVars.GetBluePrintVariable(myCreatureSelected, "LEG_INFO_ShoutChat", "Integer", "NPC") == "1")
                         {
                             this.checkBoxShoutMessage.Checked = true;
                         }
 
-                        if ((string)BlueprintVars.GetBluePrintVariable(myCreatureSelected, "LEG_INFO_NoChatBox", "Integer", "NPC") == "1")
+                        if (BlueprintVars.GetBluePrintVariable(myCreatureSelected, "LEG_INFO_NoChatBox", "Integer", "NPC") == "1")
                         {
                             this.checkBoxNoChatChannel.Checked = true;
                         }
 
-                        if ((string)BlueprintVars.GetBluePrintVariable(myCreatureSelected, "LEG_INFO_PartyInfo", "Integer", "NPC") == "1")
+                        if (BlueprintVars.GetBluePrintVariable(myCreatureSelected, "LEG_INFO_PartyInfo", "Integer", "NPC") == "1")
                         {
                             this.checkBoxPartyInfo.Checked = true;
                         }

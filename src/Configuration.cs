@@ -105,7 +105,7 @@ namespace Legends_Info_Plugin
         {
             string sScriptInfo = "leg_info_constants.nss";
             string sScriptNameInfo = "leg_info_constants";
-            OEIResRef OEIScripName = new OEIShared.Utils.OEIResRef(sScriptNameInfo);
+            OEIResRef OEIScriptName = new OEIShared.Utils.OEIResRef(sScriptNameInfo);
             ushort OEIScriptType = OEIShared.Utils.BWResourceTypes.GetResourceType("nss");
 
             // The count goes into an integer constant, so nothing is written until the box holds a number.
@@ -125,15 +125,14 @@ namespace Legends_Info_Plugin
             // value keeps the constants script in the module.
             if (this.myMasterConfig.CampaignLevel == "TRUE")
             {
-                NWN2Campaign myCampaign = new NWN2Campaign();
-                myCampaign = NWN2CampaignManager.Instance.ActiveCampaign;
-                myCampaign.Repository.CreateResource(OEIScripName, OEIScriptType);
+                NWN2Campaign myCampaign = NWN2CampaignManager.Instance.ActiveCampaign;
+                myCampaign.Repository.CreateResource(OEIScriptName, OEIScriptType);
                 sFile = System.IO.Path.Combine(myCampaign.Repository.DirectoryName, sScriptInfo);
             }
             else
             {
                 sFile = System.IO.Path.Combine(mod.Repository.DirectoryName, sScriptInfo);
-                mod.Repository.CreateResource(OEIScripName, OEIScriptType);
+                mod.Repository.CreateResource(OEIScriptName, OEIScriptType);
             }
 
             // Opening the writer truncates any existing leg_info.ini, so it opens only once the
@@ -239,9 +238,9 @@ namespace Legends_Info_Plugin
             }
             catch(MySqlException oError)
             {
-                // Error numbers 0 and 1042 are treated as "no database configured" rather than as
-                // a failure.
-                if(oError.Number == 0 || oError.Number == 1042)
+                // Error number 0 and UnableToConnectToHost are treated as "no database configured"
+                // rather than as a failure.
+                if(oError.Number == 0 || oError.Number == (int)MySqlErrorCode.UnableToConnectToHost)
                 {
                     MessageBox.Show("NOTE: A database has not been configured in the master configurator.  This legends plugin has some features that require a database.  Some features may still work without one.\r\n\r\nIMPORTANT: If you add a database later you will need to come back here and click FINISH to complete THIS configuration to setup the database.");
                 }
@@ -253,8 +252,6 @@ namespace Legends_Info_Plugin
 
             // Load Scripts
             // Utility DLL to check for existance of a script
-            NWN2GameModule module = NWN2ToolsetMainForm.App.Module;
-
             myScript = Scripts.GetGameScript(sScriptNameInfo);
 
             // The script is added only when it is not already in the palette. It goes into the
@@ -263,8 +260,7 @@ namespace Legends_Info_Plugin
             {
                 if(this.myMasterConfig.CampaignLevel == "TRUE")
                 {
-                    NWN2Campaign myCampaign = new NWN2Campaign();
-                    myCampaign = NWN2CampaignManager.Instance.ActiveCampaign;
+                    NWN2Campaign myCampaign = NWN2CampaignManager.Instance.ActiveCampaign;
                     myCampaign.Scripts.Add(myScript);
                 }
                 else
